@@ -1,8 +1,8 @@
 using Asp.Versioning;
 using DataAccess.Fields;
 using DataAccess.Fields.Model;
-using SelvemexAnalyticsDotNet.Calculations;
-using SelvemexAnalyticsDotNet.GlobalModel;
+using HfmAnalyticsDotNet.Calculations;
+using HfmAnalyticsDotNet.GlobalModel;
 using Microsoft.AspNetCore.Mvc;
 
 namespace WebApi.Controllers.v1;

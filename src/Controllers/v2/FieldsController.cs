@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using Asp.Versioning;
 using Microsoft.AspNetCore.Mvc;
 using DataAccess.Fields;
-using SelvemexAnalyticsDotNet.Calculations;
-using SelvemexAnalyticsDotNet.GlobalModel;
+using HfmAnalyticsDotNet.Calculations;
+using HfmAnalyticsDotNet.GlobalModel;
 using DataAccess.Fields.Model;
 
 namespace WebApi.Controllers.v2

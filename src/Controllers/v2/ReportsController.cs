@@ -1,6 +1,6 @@
 using Asp.Versioning;
 using DataAccess.Reports;
-using SelvemexAnalyticsDotNet.Calculations;
+using HfmAnalyticsDotNet.Calculations;
 using Microsoft.AspNetCore.Mvc;
 using WebApi.BackgroundTasks;
 

@@ -1,0 +1,7 @@
+namespace DataAccess.Fields.Model;
+
+public class FieldTypeFiveValue
+{
+    public DateTime Date { get; set; }
+    public decimal Value { get; set; }
+}

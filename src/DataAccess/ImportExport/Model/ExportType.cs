@@ -1,0 +1,7 @@
+namespace DataAccess.ImportExport.Model;
+
+public enum ExportType
+{
+    Report,
+    Field
+}

@@ -1,0 +1,6 @@
+namespace DataAccess.NamingConvention;
+
+public interface INamingConventionService
+{
+    string CleanName(string name);
+}

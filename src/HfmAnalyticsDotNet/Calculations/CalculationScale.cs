@@ -1,0 +1,8 @@
+namespace HfmAnalyticsDotNet.Calculations;
+
+public enum CalculationScale
+{
+    Month,
+    Quarter,
+    Year
+}

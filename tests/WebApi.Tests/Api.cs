@@ -45,5 +45,16 @@ internal static class Api
 
     public static Task<int> Insert(string sql, object? parameters = null) => Db.InsertData(sql, parameters);
 
+    /// <summary>
+    /// Inserts a report holding the fields in the given order.
+    /// </summary>
+    public static async Task<int> NewReport(params int[] fieldIds)
+    {
+        var reportId = await Insert("INSERT INTO reports (Name, Description) VALUES ('Report', 'about')");
+        for (var position = 0; position < fieldIds.Length; position++)
+            await Db.SaveData("INSERT INTO report_fields VALUES (@reportId, @fieldId, @position)", new { reportId, fieldId = fieldIds[position], position });
+        return reportId;
+    }
+
     public static string Unique(string name) => $"{name} {Guid.NewGuid():N}";
 }

@@ -32,16 +32,8 @@ public class CalculationTests
         return (segment, main, sub, accountA, accountB);
     }
 
-    private static async Task<int> Report(params FieldModel[] fields)
-    {
-        var reportId = await Api.Insert("INSERT INTO reports (Name, Description) VALUES ('Calc', '')");
-        for (var i = 0; i < fields.Length; i++)
-            await Api.Db.SaveData("INSERT INTO report_fields VALUES (@reportId, @Id, @i)", new { reportId, fields[i].Id, i });
-        return reportId;
-    }
-
-    private static Task<T> Create<T>(string type, string query, object? body = null) =>
-        Api.Post<T>($"{Fields}/CreateFieldType{type}?name={type}&customRow=row&{query}", body);
+    private static Task<FieldModel> Create(string type, string query, object? body = null) =>
+        Api.Post<FieldModel>($"{Fields}/CreateFieldType{type}?name={type}&customRow=row&{query}", body);
 
     private static async Task<Dictionary<int, decimal?[]>> Table(int reportId, string scale, string start, string end, string prefix = Fields) =>
         (await Api.Get<List<ReportTableFormat>>($"{prefix}/GetReportValues?reportId={reportId}&scale={scale}&startdate={start}&enddate={end}"))
@@ -51,9 +43,9 @@ public class CalculationTests
     public async Task AnswersReportValuesAsTableLineAndPie()
     {
         var ids = await Transactions();
-        var sub = await Create<FieldModel>("Two", $"previousValue=false&value={ids.Sub}");
-        var one = await Create<FieldModel>("One", "previousValue=false&value=2.5");
-        var reportId = await Report(sub, one);
+        var sub = await Create("Two", $"previousValue=false&value={ids.Sub}");
+        var one = await Create("One", "previousValue=false&value=2.5");
+        var reportId = await Api.NewReport(sub.Id, one.Id);
         const string range = "scale=Month&startdate=1.1.2023&enddate=30.4.2023";
 
         foreach (var prefix in new[] { "/api/Fields", Fields })
@@ -84,16 +76,16 @@ public class CalculationTests
     public async Task CalculatesEachFieldType()
     {
         var ids = await Transactions();
-        var sub = await Create<FieldModel>("Two", $"previousValue=false&value={ids.Sub}");
-        var main = await Create<FieldModel>("Three", $"previousValue=false&value={ids.Main}");
-        var segment = await Create<FieldModel>("Four", $"previousValue=false&value={ids.Segment}");
-        var five = await Create<FieldModel>("Five", "previousValue=false", new[] { new { date = "2023-02-01", value = 7 }, new { date = "2023-02-28", value = 1 } });
-        var accounts = await Create<FieldModel>("Six", $"previousValue=false&idKonten={ids.AccountA},{ids.AccountB}");
-        var headline = await Create<FieldModel>("Seven", "previousValue=false");
-        var group = await Create<FieldModel>("Eight", "previousValue=false&displaySum=true", new[] { new { id = sub.Id, customRow = "c", name = "n" }, new { id = five.Id, customRow = "c", name = "n" } });
-        var hidden = await Create<FieldModel>("Eight", "previousValue=false&displaySum=false", new[] { new { id = sub.Id, customRow = "c", name = "n" } });
-        var empty = await Create<FieldModel>("Nine", "previousValue=false");
-        var values = await Table(await Report(sub, main, segment, five, accounts, headline, group, hidden, empty), "Month", "1.1.2023", "31.3.2023");
+        var sub = await Create("Two", $"previousValue=false&value={ids.Sub}");
+        var main = await Create("Three", $"previousValue=false&value={ids.Main}");
+        var segment = await Create("Four", $"previousValue=false&value={ids.Segment}");
+        var five = await Create("Five", "previousValue=false", new[] { new { date = "2023-02-01", value = 7 }, new { date = "2023-02-28", value = 1 } });
+        var accounts = await Create("Six", $"previousValue=false&idKonten={ids.AccountA},{ids.AccountB}");
+        var headline = await Create("Seven", "previousValue=false");
+        var group = await Create("Eight", "previousValue=false&displaySum=true", new[] { new { id = sub.Id, customRow = "c", name = "n" }, new { id = five.Id, customRow = "c", name = "n" } });
+        var hidden = await Create("Eight", "previousValue=false&displaySum=false", new[] { new { id = sub.Id, customRow = "c", name = "n" } });
+        var empty = await Create("Nine", "previousValue=false");
+        var values = await Table(await Api.NewReport(sub.Id, main.Id, segment.Id, five.Id, accounts.Id, headline.Id, group.Id, hidden.Id, empty.Id), "Month", "1.1.2023", "31.3.2023");
 
         Assert.Equal(new decimal?[] { 100, 0, 0 }, values[sub.Id]);
         Assert.Equal(new decimal?[] { 100, 50, 0 }, values[main.Id]);
@@ -110,17 +102,17 @@ public class CalculationTests
     public async Task CalculatesFormulasWithOperatorsCumulateAndPreviousValue()
     {
         var ids = await Transactions();
-        var main = await Create<FieldModel>("Three", $"previousValue=false&value={ids.Main}");
-        var sub = await Create<FieldModel>("Two", $"previousValue=false&value={ids.Sub}");
-        var two = await Create<FieldModel>("One", "previousValue=false&value=2");
-        var previous = await Create<FieldModel>("Two", $"previousValue=true&value={ids.Sub}");
-        var formula = await Create<FieldModel>("Zero", "previousValue=false&cumulate=false", new[]
+        var main = await Create("Three", $"previousValue=false&value={ids.Main}");
+        var sub = await Create("Two", $"previousValue=false&value={ids.Sub}");
+        var two = await Create("One", "previousValue=false&value=2");
+        var previous = await Create("Two", $"previousValue=true&value={ids.Sub}");
+        var formula = await Create("Zero", "previousValue=false&cumulate=false", new[]
         {
             new { fieldId = main.Id, @operator = "+" }, new { fieldId = two.Id, @operator = "-" },
             new { fieldId = two.Id, @operator = "*" }, new { fieldId = sub.Id, @operator = "/" }
         });
-        var cumulated = await Create<FieldModel>("Zero", "previousValue=false&cumulate=true", new[] { new { fieldId = sub.Id, @operator = "+" } });
-        var values = await Table(await Report(formula, cumulated, previous), "Month", "1.1.2023", "30.4.2023");
+        var cumulated = await Create("Zero", "previousValue=false&cumulate=true", new[] { new { fieldId = sub.Id, @operator = "+" } });
+        var values = await Table(await Api.NewReport(formula.Id, cumulated.Id, previous.Id), "Month", "1.1.2023", "30.4.2023");
 
         Assert.Equal(new decimal?[] { 1.96m, null, null, 1.6m }, values[formula.Id]);
         Assert.Equal(new decimal?[] { 100, 100, 100, 110 }, values[cumulated.Id]);
@@ -131,8 +123,8 @@ public class CalculationTests
     public async Task CutsQuartersAndYearsClippedToTheRange()
     {
         var ids = await Transactions();
-        var main = await Create<FieldModel>("Three", $"previousValue=false&value={ids.Main}");
-        var reportId = await Report(main);
+        var main = await Create("Three", $"previousValue=false&value={ids.Main}");
+        var reportId = await Api.NewReport(main.Id);
 
         var quarters = await Api.Get<List<ReportTableFormat>>($"{Fields}/GetReportValues?reportId={reportId}&scale=Quarter&startdate=16.1.2023&enddate=4.4.2023");
         Assert.Equal(new[] { "Q1 2023", "Q2 2023" }, quarters[0].Values.Keys);
@@ -143,8 +135,8 @@ public class CalculationTests
     [Fact]
     public async Task PreCalculatesReportsAndAnswersTheKeptResult()
     {
-        var one = await Create<FieldModel>("One", "previousValue=false&value=1");
-        var reportId = await Report(one);
+        var one = await Create("One", "previousValue=false&value=1");
+        var reportId = await Api.NewReport(one.Id);
         await Api.Insert("INSERT INTO report_timespans (ReportId, Name, Months) VALUES (@reportId, 'Half year', 6)", new { reportId });
 
         foreach (var (prefix, value) in new[] { ("/api/Reports", 2), ("/api/v2/Reports", 3) })

@@ -15,8 +15,7 @@ public class FieldsTests
             new[] { new { date = "2024-03-01", value = 3.5 } });
         var zero = await Api.Post<FieldTypeZeroModel>($"{Url}/CreateFieldTypeZero?name=Zero&customRow=c&previousValue=false&cumulate=false",
             new[] { new { fieldId = five.Id, @operator = "+" } });
-        var reportId = await Api.Insert("INSERT INTO reports (Name, Description) VALUES ('R', '')");
-        await Api.Db.SaveData("INSERT INTO report_fields VALUES (@reportId, @Id, 0)", new { reportId, zero.Id });
+        var reportId = await Api.NewReport(zero.Id);
 
         foreach (var prefix in new[] { "/api/Fields", Url })
         {

@@ -47,8 +47,7 @@ public class ImportExportTests
     public async Task ImportsReportsLinkingOrCopyingTheirFields()
     {
         var field = await Api.Post<FieldModel>("/api/v2/Fields/CreateFieldTypeOne?name=Fixed&customRow=c&previousValue=false&value=9");
-        var reportId = await Api.Insert("INSERT INTO reports (Name, Description) VALUES (@name, 'd')", new { name = Api.Unique("Report") });
-        await Api.Db.SaveData("INSERT INTO report_fields VALUES (@reportId, @Id, 0)", new { reportId, field.Id });
+        var reportId = await Api.NewReport(field.Id);
         var export = await Export("ExportReportsByIds", new { exportIds = new[] { reportId } });
         Assert.StartsWith("Reports_", export.FileName);
 

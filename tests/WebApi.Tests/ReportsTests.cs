@@ -7,14 +7,6 @@ namespace WebApi.Tests;
 
 public class ReportsTests
 {
-    private static async Task<ReportModel> NewReport(params int[] fieldIds)
-    {
-        var reportId = await Api.Insert("INSERT INTO reports (Name, Description) VALUES ('Report', 'about')");
-        for (var i = 0; i < fieldIds.Length; i++)
-            await Api.Db.SaveData("INSERT INTO report_fields VALUES (@reportId, @fieldId, @i)", new { reportId, fieldId = fieldIds[i], i });
-        return await Api.Get<ReportModel>($"/api/v2/Reports/GetById?reportId={reportId}");
-    }
-
     private static async Task<int> NewField() =>
         (await Api.Post<FieldModel>("/api/v2/Fields/CreateFieldTypeOne?name=Field&customRow=c&previousValue=false&value=1")).Id;
 
@@ -22,11 +14,11 @@ public class ReportsTests
     public async Task ReadsReportsInBothVersions()
     {
         var fieldIds = new[] { await NewField(), await NewField() };
-        var report = await NewReport(fieldIds[1], fieldIds[0]);
+        var report = await Api.NewReport(fieldIds[1], fieldIds[0]);
         foreach (var prefix in new[] { "/api/Reports", "/api/v2/Reports" })
         {
-            Assert.Equal(new[] { fieldIds[1], fieldIds[0] }, (await Api.Get<ReportModel>($"{prefix}/GetById?reportId={report.Id}")).Fields.Select(f => f.Id));
-            Assert.Contains(await Api.Get<List<ReportModel>>($"{prefix}/Get"), r => r.Id == report.Id && r.Description == "about");
+            Assert.Equal(new[] { fieldIds[1], fieldIds[0] }, (await Api.Get<ReportModel>($"{prefix}/GetById?reportId={report}")).Fields.Select(f => f.Id));
+            Assert.Contains(await Api.Get<List<ReportModel>>($"{prefix}/Get"), r => r.Id == report && r.Description == "about");
         }
         Assert.Equal(HttpStatusCode.NotFound, (await Api.Send(HttpMethod.Get, "/api/v2/Reports/GetById?reportId=0")).StatusCode);
     }
@@ -34,19 +26,19 @@ public class ReportsTests
     [Fact]
     public async Task KeepsTheSavedTimespanOrderBeforeTheOthersById()
     {
-        var report = await NewReport();
-        var other = await NewReport();
+        var report = await Api.NewReport();
+        var other = await Api.NewReport();
         const string insert = "INSERT INTO report_timespans (ReportId, Name, Months) VALUES (@ReportId, 'T', 3)";
-        var own = await Api.Insert(insert, new { ReportId = (int?)report.Id });
+        var own = await Api.Insert(insert, new { ReportId = (int?)report });
         var global = await Api.Insert(insert, new { ReportId = (int?)null });
-        var ownLater = await Api.Insert(insert, new { ReportId = (int?)report.Id });
-        var foreign = await Api.Insert(insert, new { ReportId = (int?)other.Id });
+        var ownLater = await Api.Insert(insert, new { ReportId = (int?)report });
+        var foreign = await Api.Insert(insert, new { ReportId = (int?)other });
 
         foreach (var prefix in new[] { "/api/Reports", "/api/v2/Reports" })
         {
-            var response = await Api.Send(HttpMethod.Post, $"{prefix}/SaveNewTimespanOrderByIntList?reportId={report.Id}", new[] { ownLater, global });
+            var response = await Api.Send(HttpMethod.Post, $"{prefix}/SaveNewTimespanOrderByIntList?reportId={report}", new[] { ownLater, global });
             Assert.True(response.IsSuccessStatusCode);
-            var order = (await Api.Get<List<ReportTimespan>>($"{prefix}/GetTimespansByReportIdWithGlobals?reportId={report.Id}")).Select(t => t.Id).ToList();
+            var order = (await Api.Get<List<ReportTimespan>>($"{prefix}/GetTimespansByReportIdWithGlobals?reportId={report}")).Select(t => t.Id).ToList();
             Assert.Equal(new[] { ownLater, global, own }, order.Where(new[] { own, global, ownLater }.Contains));
             Assert.DoesNotContain(foreign, order);
         }
@@ -56,7 +48,7 @@ public class ReportsTests
     [Fact]
     public async Task CreatesUpdatesAndDeletesReportPages()
     {
-        var (first, second) = ((await NewReport()).Id, (await NewReport()).Id);
+        var (first, second) = (await Api.NewReport(), await Api.NewReport());
         var id = await Api.Post<int>("/api/v2/ReportPage/Create?name=Page&iconId=3", new[] { second, first });
         Assert.Contains(await Api.Get<List<ReportPageModel>>("/api/v2/ReportPage/Get"),
             page => page.Id == id && page.Name == "Page" && page.IconId == 3 && page.ReportIds.SequenceEqual(new[] { second, first }));
@@ -73,12 +65,12 @@ public class ReportsTests
     public async Task ClonesReportsWithAndWithoutTheirFields()
     {
         var fieldId = await NewField();
-        var report = await NewReport(fieldId);
+        var report = await Api.NewReport(fieldId);
 
-        var linked = await Api.Post<ReportModel>($"/api/v2/Clone/CloneReport?reportId={report.Id}");
+        var linked = await Api.Post<ReportModel>($"/api/v2/Clone/CloneReport?reportId={report}");
         Assert.Equal(("Report (Kopie)", fieldId), (linked.Name, linked.Fields.Single().Id));
 
-        var copied = await Api.Post<ReportModel>($"/api/v2/Clone/CloneReport?reportId={report.Id}", new { name = "Copy", cloneFields = true });
+        var copied = await Api.Post<ReportModel>($"/api/v2/Clone/CloneReport?reportId={report}", new { name = "Copy", cloneFields = true });
         Assert.Equal("Copy", copied.Name);
         var copy = await Api.Get<FieldTypeOneModel>($"/api/v2/Fields/GetById?fieldId={copied.Fields.Single().Id}");
         Assert.NotEqual(fieldId, copy.Id);
@@ -91,7 +83,7 @@ public class ReportsTests
     [Fact]
     public async Task ClearsReportsAndFields()
     {
-        await NewReport(await NewField());
+        await Api.NewReport(await NewField());
         await Api.Send(HttpMethod.Delete, "/api/v2/ReportFieldClear/DeleteAllReports");
         Assert.Empty(await Api.Get<List<ReportModel>>("/api/v2/Reports/Get"));
         Assert.NotEmpty(await Api.Get<List<FieldModel>>("/api/v2/Fields/Get"));
@@ -99,7 +91,7 @@ public class ReportsTests
         await Api.Send(HttpMethod.Delete, "/api/v2/ReportFieldClear/DeleteAllFields");
         Assert.Empty(await Api.Get<List<FieldModel>>("/api/v2/Fields/Get"));
 
-        await NewReport(await NewField());
+        await Api.NewReport(await NewField());
         await Api.Send(HttpMethod.Delete, "/api/v2/ReportFieldClear/DeleteAllReportAndFields");
         Assert.Empty(await Api.Get<List<ReportModel>>("/api/v2/Reports/Get"));
         Assert.Empty(await Api.Get<List<FieldModel>>("/api/v2/Fields/Get"));

@@ -49,10 +49,14 @@ public class NcConnector
 
     public Task<string> GetFileContent(string path) => _client.GetStringAsync(path);
 
+    /// <summary>
+    /// Moves the file, replacing a file of that name at the target.
+    /// </summary>
     public async Task MoveFile(string path, string targetPath)
     {
         var request = new HttpRequestMessage(new HttpMethod("MOVE"), path);
         request.Headers.Add("Destination", new Uri(_client.BaseAddress!, targetPath).AbsoluteUri);
+        request.Headers.Add("Overwrite", "T");
         (await _client.SendAsync(request)).EnsureSuccessStatusCode();
     }
 }

@@ -197,8 +197,8 @@ public class FieldFunctions : IFieldFunctions
         };
 
         var fieldId = id ?? await _db.InsertData(
-                "INSERT INTO fields (Name, Description, Type, CustomRow, PreviousValue, Cumulate, DisplaySum, Value, IdKonten) " +
-                "VALUES (@Name, @Description, @Type, @CustomRow, @PreviousValue, @Cumulate, @DisplaySum, @Value, @IdKonten)", row);
+            "INSERT INTO fields (Name, Description, Type, CustomRow, PreviousValue, Cumulate, DisplaySum, Value, IdKonten) " +
+            "VALUES (@Name, @Description, @Type, @CustomRow, @PreviousValue, @Cumulate, @DisplaySum, @Value, @IdKonten)", row);
         if (id != null)
         {
             var found = await _db.SaveData(

@@ -57,8 +57,7 @@ public class CalculatorController
             rows.Add(new ReportTableFormat
             {
                 FieldId = field.Id, Name = field.Name, Type = field.Type, CustomRow = field.CustomRow,
-                Values = periods.Select((period, index) => (period.Label, values[index]))
-                    .ToDictionary(value => value.Label, value => value.Item2)
+                Values = periods.Zip(values).ToDictionary(value => value.First.Label, value => value.Second)
             });
         }
 

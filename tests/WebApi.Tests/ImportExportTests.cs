@@ -64,7 +64,7 @@ public class ImportExportTests
     public async Task ExportsPostedModelsAndRefusesBadUploads()
     {
         Assert.Contains("\"name\":\"Posted report\"", (await Export("ExportReports", new[] { new { name = "Posted report", fields = Array.Empty<object>() } })).Json);
-        Assert.Contains("\"name\":\"Posted field\"", (await Export("ExportFields", new[] { new { name = "Posted field", customRow = "c" } })).Json);
+        Assert.Contains("\"idKonten\":\"1,2\"", (await Export("ExportFields", new[] { new { name = "Posted field", type = 6, customRow = "c", idKonten = "1,2" } })).Json);
 
         Assert.Equal(HttpStatusCode.BadRequest, (await Import("ImportFields", Array.Empty<byte>())).StatusCode);
         var broken = await Import("ImportFields", "no zip"u8.ToArray());

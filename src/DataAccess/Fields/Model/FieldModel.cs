@@ -1,10 +1,12 @@
+using System.Text.Json;
 using System.Text.Json.Serialization;
 
 namespace DataAccess.Fields.Model;
 
 /// <summary>
 /// A report field. The derived types carry the details of one field type; a list of FieldModels
-/// writes each entry with the members of its runtime type.
+/// writes each entry with the members of its runtime type. A field read as a plain FieldModel
+/// keeps the other members it was sent with in Details and writes them back.
 /// </summary>
 [JsonDerivedType(typeof(FieldTypeZeroModel))]
 [JsonDerivedType(typeof(FieldTypeOneModel))]
@@ -22,6 +24,9 @@ public class FieldModel
     public int Type { get; set; }
     public string CustomRow { get; set; } = "";
     public bool PreviousValue { get; set; }
+
+    [JsonExtensionData]
+    public Dictionary<string, JsonElement>? Details { get; set; }
 
     /// <summary>
     /// The model class that holds the details of a field type.

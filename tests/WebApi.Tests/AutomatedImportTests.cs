@@ -20,6 +20,7 @@ public class AutomatedImportTests
         foreach (var folder in new[] { "Import/", "Import/Transactions/", $"Import/Transactions/{iban}/", "Import/CustomValues/" })
             await nextcloud.SendAsync(new HttpRequestMessage(new HttpMethod("MKCOL"), folder));
         await nextcloud.PutAsync($"Import/Transactions/{iban}/t{iban}.csv", new StringContent("Datum;Betrag;Zweck\n5.3.2024;-12,50;Rent; March\n"));
+        await nextcloud.PutAsync($"Import/Transactions/{iban}/u.csv", new StringContent("h\n1.5.2024;1,00;Good\n2.5.2024;1,5x;Bad\n"));
         await nextcloud.PutAsync($"Import/CustomValues/{iban}.csv", new StringContent($"Feld;Datum;Wert\n{field.Id};1.3.2024;7,25\n"));
         const string transactions = "SELECT CONCAT(BookingDate, ' ', Amount, ' ', Purpose) FROM transactions WHERE BankAccountId = @account";
 
@@ -34,6 +35,7 @@ public class AutomatedImportTests
             await Task.Delay(200);
         config["BackgroundTasks:AutomatedImport"] = "false";
 
+        Assert.True((await nextcloud.DeleteAsync($"Import/Transactions/{iban}/u.csv")).IsSuccessStatusCode);
         Assert.Equal(new[] { "2024-03-05 -12.50 Rent; March" }, await Api.Db.LoadData<string>(transactions, new { account }));
         var values = (await Api.Get<FieldTypeFiveModel>($"/api/v2/Fields/GetFieldTypeFiveById?fieldId={field.Id}")).Values;
         Assert.Equal((new DateTime(2024, 3, 1), 7.25m), (values.Single().Date, values.Single().Value));

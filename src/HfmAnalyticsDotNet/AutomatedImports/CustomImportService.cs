@@ -42,8 +42,9 @@ public class CustomImportService
     {
         foreach (var account in await _bankAccountFunctions.GetBankAccounts())
         {
-            await ImportFiles($"Import/Transactions/{Uri.EscapeDataString(account.Iban)}/", row =>
-                _automatedImportFunctions.InsertTransaction(account.Id, ParseDate(row[0]), ParseDecimal(row[1]), row[2]));
+            await ImportFiles($"Import/Transactions/{Uri.EscapeDataString(account.Iban)}/",
+                row => (Date: ParseDate(row[0]), Amount: ParseDecimal(row[1]), Purpose: row[2]),
+                row => _automatedImportFunctions.InsertTransaction(account.Id, row.Date, row.Amount, row.Purpose));
         }
     }
 
@@ -51,18 +52,24 @@ public class CustomImportService
     /// Rows "fieldId;date;value" are added to the values of that type 5 field.
     /// </summary>
     public Task ImportCustomValues() =>
-        ImportFiles("Import/CustomValues/", row =>
-            _automatedImportFunctions.InsertCustomValue(int.Parse(row[0]), ParseDate(row[1]), ParseDecimal(row[2])));
+        ImportFiles("Import/CustomValues/",
+            row => (FieldId: int.Parse(row[0]), Date: ParseDate(row[1]), Value: ParseDecimal(row[2])),
+            row => _automatedImportFunctions.InsertCustomValue(row.FieldId, row.Date, row.Value));
 
-    private async Task ImportFiles(string folder, Func<string[], Task> importRow)
+    /// <summary>
+    /// Reads all rows of a file before its first insert, so that a file with a row that does not
+    /// read adds nothing and stays in its folder.
+    /// </summary>
+    private async Task ImportFiles<TRow>(string folder, Func<string[], TRow> readRow, Func<TRow, Task> insertRow)
     {
         foreach (var fileName in await _ncConnector.GetFileNames(folder))
         {
             var path = folder + Uri.EscapeDataString(fileName);
             var lines = (await _ncConnector.GetFileContent(path))
                 .Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
-            foreach (var line in lines.Skip(1))
-                await importRow(line.Split(';', 3));
+            var rows = lines.Skip(1).Select(line => readRow(line.Split(';', 3))).ToList();
+            foreach (var row in rows)
+                await insertRow(row);
             await _ncConnector.MoveFile(path, "Import/Archive/" + Uri.EscapeDataString(fileName));
         }
     }

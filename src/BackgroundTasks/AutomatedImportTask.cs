@@ -18,7 +18,7 @@ public class AutomatedImportTask : IHostedService, IDisposable
         _customImportService = customImportService;
         _config = config;
     }
-    private async void HandleImports(object? state)
+    private async Task HandleImports(bool manual)
     {
         try
         {
@@ -34,18 +34,26 @@ public class AutomatedImportTask : IHostedService, IDisposable
             await _customImportService.ImportCustomValues();
             await _customImportService.ImportTransactions();
 
-            HttpClient client = new HttpClient();
-            await client.GetAsync("http://localhost/hfm/dbConnect/ruleFunctions.php?function=applyRules&apiKey=YOUR_API_KEY");
+            try
+            {
+                using HttpClient client = new HttpClient();
+                using var response = await client.GetAsync("http://localhost/hfm/dbConnect/ruleFunctions.php?function=applyRules&apiKey=YOUR_API_KEY");
+                response.EnsureSuccessStatusCode();
+            }
+            catch (Exception e)
+            {
+                // The rule endpoint belongs to the host application: its failure leaves the import done
+                Console.WriteLine(e);
+            }
         }
-        catch (Exception e)
+        catch (Exception e) when (!manual)
         {
             Console.WriteLine(e);
         }
     }
     public Task StartManuelImportHandler()
     {
-        HandleImports(null);
-        return Task.CompletedTask;
+        return HandleImports(true);
     }
     public Task StartAsync(CancellationToken cancellationToken)
     {
@@ -53,7 +61,7 @@ public class AutomatedImportTask : IHostedService, IDisposable
         
         // Runs the imports every 10 minutes
         TimeSpan delayedTime = TimeSpan.FromMinutes(10);
-        _timer = new Timer(HandleImports,
+        _timer = new Timer(state => HandleImports(false),
             null, 
             TimeSpan.Zero,
             delayedTime);

@@ -26,11 +26,19 @@ public class ReportPreCalculator : IHostedService, IDisposable
         if (!_config.GetValue<bool>("BackgroundTasks:ReportPreCalculator")  || dateNow.Hour != _timeOnly.Hour)
             return;
 
-        await _calculatorController.StartPreCalculation();
+        try
+        {
+            await _calculatorController.StartPreCalculation();
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine(e);
+        }
     }
     public Task StartAsync(CancellationToken cancellationToken)
     {
         // Start the timer
+        _timer?.Dispose();
         _timer = new Timer(
             CalculateReportsAsync,
             null,

@@ -28,8 +28,13 @@ public class ConfigureSwaggerOptions : IConfigureOptions<SwaggerGenOptions>
         {
             Title = "API Title",
             Version = description.ApiVersion.ToString(),
-            Description = "API Description. This API version has been deprecated.",
+            Description = "API Description.",
         };
+
+        if (description.IsDeprecated)
+        {
+            info.Description += " This API version has been deprecated.";
+        }
 
         return info;
     }

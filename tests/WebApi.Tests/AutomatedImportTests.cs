@@ -30,9 +30,8 @@ public class AutomatedImportTests
         Assert.Empty(await Api.Db.LoadData<string>(transactions, new { account }));
 
         config["BackgroundTasks:AutomatedImport"] = "true";
-        Assert.True((await Api.Send(HttpMethod.Post, "/api/v2/Import/StartImportProcess")).IsSuccessStatusCode);
-        for (var i = 0; i < 50 && (await nextcloud.GetAsync($"Import/Archive/t{iban}.csv")).StatusCode != HttpStatusCode.OK; i++)
-            await Task.Delay(200);
+        var failed = await Api.Send(HttpMethod.Post, "/api/v2/Import/StartImportProcess");
+        Assert.Contains("1,5x", await failed.Content.ReadAsStringAsync());
         config["BackgroundTasks:AutomatedImport"] = "false";
 
         Assert.True((await nextcloud.DeleteAsync($"Import/Transactions/{iban}/u.csv")).IsSuccessStatusCode);

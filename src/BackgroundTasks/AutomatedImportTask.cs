@@ -23,8 +23,8 @@ public class AutomatedImportTask : IHostedService, IDisposable
         try
         {
             // Verify whether automated imports are enabled
-            var integerStatus = _config.GetValue<bool>("BackgroundTasks:AutomatedImport");
-            if(!integerStatus)
+            var automatedImportEnabled = _config.GetValue<bool>("BackgroundTasks:AutomatedImport");
+            if(!automatedImportEnabled)
             {
                 return;
             }

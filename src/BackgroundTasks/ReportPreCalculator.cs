@@ -12,7 +12,7 @@ public class ReportPreCalculator : IHostedService, IDisposable
     private Timer? _timer = null;
     TimeSpan _period = TimeSpan.FromMinutes(30);
     TimeSpan _dueTime = TimeSpan.Zero;
-    TimeOnly _timeOnly = new TimeOnly(0, 0);
+    TimeOnly _preCalculationTime = new TimeOnly(0, 0);
 
     public ReportPreCalculator(CalculatorController calculatorController, IConfiguration config)
     {
@@ -22,8 +22,8 @@ public class ReportPreCalculator : IHostedService, IDisposable
 
     private async void CalculateReportsAsync(object? state)
     {
-        TimeOnly dateNow = TimeOnly.FromDateTime(DateTime.Now);
-        if (!_config.GetValue<bool>("BackgroundTasks:ReportPreCalculator")  || dateNow.Hour != _timeOnly.Hour)
+        TimeOnly timeNow = TimeOnly.FromDateTime(DateTime.Now);
+        if (!_config.GetValue<bool>("BackgroundTasks:ReportPreCalculator")  || timeNow.Hour != _preCalculationTime.Hour)
             return;
 
         try
@@ -54,7 +54,7 @@ public class ReportPreCalculator : IHostedService, IDisposable
 
         return Task.CompletedTask;
     }
-    public void PauseAsync(int minutes)
+    public void Pause(int minutes)
     {
         _dueTime = TimeSpan.FromMinutes(minutes);
         _timer?.Change(_dueTime, _period);

@@ -60,7 +60,7 @@ namespace WebApi.Controllers.v1
         [HttpPost]
         public void PauseAutomaticPreCalc(int minutes)
         {
-            _reportPreCalculator.PauseAsync(minutes);
+            _reportPreCalculator.Pause(minutes);
         }
         [HttpGet]
         public async Task<List<ReportTimespan>> GetTimespansByReportIdWithGlobals(int reportId)

@@ -49,9 +49,9 @@ public class ReportsController : ControllerBase
     {
         try
         {
-            var reports = await _reportFunctions.GetReportById(reportId);
+            var report = await _reportFunctions.GetReportById(reportId);
 
-            return Ok(reports);
+            return Ok(report);
         }
         catch (ArgumentException ex)
         {
@@ -135,8 +135,8 @@ public class ReportsController : ControllerBase
     {
         try
         {
-            // Not awaited; minutes is passed through without a range check.
-            _reportPreCalculator.PauseAsync(minutes);
+            // minutes is passed through without a range check.
+            _reportPreCalculator.Pause(minutes);
             return Ok();
         }
         catch (Exception ex)

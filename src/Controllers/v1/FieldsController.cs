@@ -62,8 +62,8 @@ public class FieldsController : ControllerBase
     [HttpGet]
     public async Task<IEnumerable<FieldModel>> GetByReportId(int reportId)
     {
-        var field = await _fieldFunctions.GetFieldsByReportId(reportId);
-        return field;
+        var fields = await _fieldFunctions.GetFieldsByReportId(reportId);
+        return fields;
     }
 
     [HttpGet]

@@ -192,7 +192,7 @@ namespace WebApi.Controllers.v2
                 // directly, so callers cannot choose dates, unlike GetReportValues.
                 var report = await _calculatorController.CalculateReport(reportId, false, 6, CalculationScale.Month);
                 // FormatForTable is awaited, while FormatForLine and FormatForPie below are called
-                // synchronously. Keep these calls as they are if their signatures change.
+                // synchronously.
                 var finalOutput = await report.FormatForTable();
                 return Ok(finalOutput);
             }

@@ -29,9 +29,9 @@ public class RulesController : ControllerBase
     {
         try
         {
-            var reports = await _ruleService.GetAllRules();
+            var rules = await _ruleService.GetAllRules();
 
-            return Ok(reports);
+            return Ok(rules);
         }
         catch (Exception e)
         {
